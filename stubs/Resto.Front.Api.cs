@@ -1,0 +1,56 @@
+// Stand-in for iikoFront's plug-in API (Resto.Front.Api): only the members this plug-in calls.
+// iikoFront sets PluginContext's properties before it creates a plug-in.
+using System;
+
+namespace Resto.Front.Api
+{
+    public interface IFrontPlugin : IDisposable
+    {
+    }
+
+    public interface ILog
+    {
+        void Info(string message);
+        void Warn(string message);
+        void Error(string message);
+        void Error(string message, Exception exception);
+    }
+
+    public interface ITerminal
+    {
+        Guid Id { get; }
+        string Name { get; }
+    }
+
+    public interface IRestaurant
+    {
+        string Name { get; }
+        string DepartmentCode { get; }
+    }
+
+    public interface IOperationService
+    {
+        ITerminal GetHostTerminal();
+        IRestaurant GetHostRestaurant();
+    }
+
+    public static class PluginContext
+    {
+        public static ILog Log { get; set; }
+        public static IOperationService Operations { get; set; }
+    }
+}
+
+namespace Resto.Front.Api.Attributes
+{
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class PluginLicenseModuleIdAttribute : Attribute
+    {
+        public PluginLicenseModuleIdAttribute(int moduleId)
+        {
+            ModuleId = moduleId;
+        }
+
+        public int ModuleId { get; }
+    }
+}
